@@ -17,8 +17,8 @@ namespace MyTool
             try
             { 
                 string strFile = ""; 
-                // A path with no backslash creates nothing.
-                int intpos = strPath.LastIndexOf(@"\"); 
+                // A path with no directory separator creates nothing.
+                int intpos = strPath.LastIndexOf(Path.DirectorySeparatorChar); 
                 if (intpos > -1) 
                 { 
                     // A dot in the last segment marks it as a file name, so only its parent folder
