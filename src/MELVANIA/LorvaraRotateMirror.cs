@@ -50,7 +50,7 @@ namespace MELVANIA
                     HOperatorSet.MirrorImage(ho_tempHoImageMirror, out ho_ImageMirror, "row");
                     break;
                 case 0:
-                    ho_tempHoImageMirror.Dispose();
+                    ho_ImageMirror.Dispose();
                     HOperatorSet.MirrorImage(ho_image, out ho_ImageMirror, "column");
                     break;
                 case 1:
