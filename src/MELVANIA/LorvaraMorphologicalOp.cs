@@ -54,7 +54,13 @@ namespace MELVANIA
             //输出腐蚀后图片
             while (iterNum > 0)
             {
-                HOperatorSet.GrayErosionShape(hoImageOut, out hoImageOut, maskWidth, maskHeight, morphName);
+                // Each pass releases the image it started from, unless that is the caller's input.
+                HObject hoImageIn = hoImageOut;
+                HOperatorSet.GrayErosionShape(hoImageIn, out hoImageOut, maskWidth, maskHeight, morphName);
+                if (hoImageIn != hoImage)
+                {
+                    hoImageIn.Dispose();
+                }
                 iterNum--;
             }
 
@@ -67,6 +73,8 @@ namespace MELVANIA
             }
 
             morphName.Dispose();
+            ROIRegion.Dispose();
+            imgROI.Dispose();
         }
 
         //灰度值膨胀，输出膨胀后图片
@@ -101,7 +109,13 @@ namespace MELVANIA
             //输出膨胀后图片
             while (iterNum > 0)
             {
-                HOperatorSet.GrayDilationShape(hoImageOut, out hoImageOut, maskWidth, maskHeight, morphName);
+                // Each pass releases the image it started from, unless that is the caller's input.
+                HObject hoImageIn = hoImageOut;
+                HOperatorSet.GrayDilationShape(hoImageIn, out hoImageOut, maskWidth, maskHeight, morphName);
+                if (hoImageIn != hoImage)
+                {
+                    hoImageIn.Dispose();
+                }
                 iterNum--;
             }
 
@@ -113,6 +127,8 @@ namespace MELVANIA
             }
 
             morphName.Dispose();
+            ROIRegion.Dispose();
+            imgROI.Dispose();
         }
 
         //灰度值开运算，输出开运算后图片
@@ -143,7 +159,13 @@ namespace MELVANIA
             }
             while (iterNum > 0)
             {
-                HOperatorSet.GrayOpeningShape(hoImageOut, out hoImageOut, maskWidth, maskHeight, morphName);
+                // Each pass releases the image it started from, unless that is the caller's input.
+                HObject hoImageIn = hoImageOut;
+                HOperatorSet.GrayOpeningShape(hoImageIn, out hoImageOut, maskWidth, maskHeight, morphName);
+                if (hoImageIn != hoImage)
+                {
+                    hoImageIn.Dispose();
+                }
                 iterNum--;
             }
             if (roiResult > 0)
@@ -153,6 +175,8 @@ namespace MELVANIA
             }
 
             morphName.Dispose();
+            ROIRegion.Dispose();
+            imgROI.Dispose();
         }
 
         //灰度值闭运算，输出闭运算后图片
@@ -183,7 +207,13 @@ namespace MELVANIA
             }
             while (iterNum > 0)
             {
-                HOperatorSet.GrayClosingShape(hoImageOut, out hoImageOut, maskWidth, maskHeight, morphName);
+                // Each pass releases the image it started from, unless that is the caller's input.
+                HObject hoImageIn = hoImageOut;
+                HOperatorSet.GrayClosingShape(hoImageIn, out hoImageOut, maskWidth, maskHeight, morphName);
+                if (hoImageIn != hoImage)
+                {
+                    hoImageIn.Dispose();
+                }
                 iterNum--;
             }
             if (roiResult > 0)
@@ -193,6 +223,8 @@ namespace MELVANIA
             }
 
             morphName.Dispose();
+            ROIRegion.Dispose();
+            imgROI.Dispose();
         }
          #region
         //ROI转换为区域
@@ -230,6 +262,8 @@ namespace MELVANIA
             HOperatorSet.GetRegionPoints(tetregion, out grayValue, out cols);
             rows.Dispose();
             HOperatorSet.GetGrayval(temptest, grayValue, cols, out rows);
+            // The caller's processed image is replaced by the result below, so it is released.
+            temptest.Dispose();
             // SetGrayval changes hoImage in place. Pixels outside the region keep their original
             // values.
             HOperatorSet.SetGrayval(hoImage, grayValue, cols, rows);
