@@ -5,7 +5,7 @@ namespace MELVANIA
     //通道提取
     public class LorvaraChannelExtractionOp
     {
-        #region Halcon defined public class (Done)
+        #region Halcon defined public class
         //RGB三通道转换
         //输入对象：hoImage输入图像
         //通道数标志：ChannelNum, 0 红 1 绿 2 蓝 3 灰色，其他值输出原图
