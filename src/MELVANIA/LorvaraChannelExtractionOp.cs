@@ -90,18 +90,17 @@ namespace MELVANIA
             hoChannelR.Dispose();
             // After this, hoChannelR, hoChannelG and hoChannelB hold red, green and blue.
             HOperatorSet.Decompose3(hoImage, out hoChannelR, out hoChannelG, out hoChannelB);
-            HObject hoTransHLS_1, hoChannelR_1, hoChannelG_1;
-            HOperatorSet.GenEmptyObj(out hoTransHLS_1);
-            HOperatorSet.GenEmptyObj(out hoChannelG_1);
-            HOperatorSet.GenEmptyObj(out hoChannelR_1);
-            hoTransHLS_1.Dispose();
-            hoChannelG_1.Dispose();
-            hoChannelR_1.Dispose();
-            // The names do not match the contents: hoTransHLS_1 gets red, hoChannelG_1 green and
-            // hoChannelR_1 blue. This is the order TransFromRgb expects.
-            HOperatorSet.CopyImage(hoChannelR, out hoTransHLS_1);
-            HOperatorSet.CopyImage(hoChannelG, out hoChannelG_1);
-            HOperatorSet.CopyImage(hoChannelB, out hoChannelR_1);
+            HObject hoCopyR, hoCopyB, hoCopyG;
+            HOperatorSet.GenEmptyObj(out hoCopyR);
+            HOperatorSet.GenEmptyObj(out hoCopyG);
+            HOperatorSet.GenEmptyObj(out hoCopyB);
+            hoCopyR.Dispose();
+            hoCopyG.Dispose();
+            hoCopyB.Dispose();
+            // Red, green and blue are copied in the order TransFromRgb expects.
+            HOperatorSet.CopyImage(hoChannelR, out hoCopyR);
+            HOperatorSet.CopyImage(hoChannelG, out hoCopyG);
+            HOperatorSet.CopyImage(hoChannelB, out hoCopyB);
 
             // The decomposed channels are released before the same variables receive the converted
             // channels.
@@ -111,7 +110,7 @@ namespace MELVANIA
 
             // With "hls" the outputs are hue, lightness and saturation, landing in hoChannelG,
             // hoChannelB and hoChannelR in that order. That is why case 0 reads hoChannelG.
-            HOperatorSet.TransFromRgb(hoTransHLS_1, hoChannelG_1, hoChannelR_1, out hoChannelG, out hoChannelB, out hoChannelR, Param_HLS);
+            HOperatorSet.TransFromRgb(hoCopyR, hoCopyG, hoCopyB, out hoChannelG, out hoChannelB, out hoChannelR, Param_HLS);
 
             reImage.Dispose();
             // Any ChannelNum outside 0 to 2 returns a copy of the colour input.
@@ -135,9 +134,9 @@ namespace MELVANIA
             hoChannelG.Dispose();
             hoChannelB.Dispose();
             hoChannelR.Dispose();
-            hoTransHLS_1.Dispose();
-            hoChannelG_1.Dispose();
-            hoChannelR_1.Dispose();
+            hoCopyR.Dispose();
+            hoCopyG.Dispose();
+            hoCopyB.Dispose();
             return 0;
         }
 
@@ -167,23 +166,23 @@ namespace MELVANIA
             hoChannelB.Dispose();
             hoChannelR.Dispose();
             HOperatorSet.Decompose3(hoImage, out hoChannelR, out hoChannelG, out hoChannelB);
-            HObject hoTransHLS_1, hoChannelR_1, hoChannelG_1;
-            HOperatorSet.GenEmptyObj(out hoTransHLS_1);
-            HOperatorSet.GenEmptyObj(out hoChannelG_1);
-            HOperatorSet.GenEmptyObj(out hoChannelR_1);
-            hoTransHLS_1.Dispose();
-            hoChannelG_1.Dispose();
-            hoChannelR_1.Dispose();
-            HOperatorSet.CopyImage(hoChannelR, out hoTransHLS_1);
-            HOperatorSet.CopyImage(hoChannelG, out hoChannelG_1);
-            HOperatorSet.CopyImage(hoChannelB, out hoChannelR_1);
+            HObject hoCopyR, hoCopyB, hoCopyG;
+            HOperatorSet.GenEmptyObj(out hoCopyR);
+            HOperatorSet.GenEmptyObj(out hoCopyG);
+            HOperatorSet.GenEmptyObj(out hoCopyB);
+            hoCopyR.Dispose();
+            hoCopyG.Dispose();
+            hoCopyB.Dispose();
+            HOperatorSet.CopyImage(hoChannelR, out hoCopyR);
+            HOperatorSet.CopyImage(hoChannelG, out hoCopyG);
+            HOperatorSet.CopyImage(hoChannelB, out hoCopyB);
 
             hoChannelG.Dispose();
             hoChannelB.Dispose();
             hoChannelR.Dispose();
 
             // With "hsv", hoChannelG gets hue, hoChannelB saturation and hoChannelR value.
-            HOperatorSet.TransFromRgb(hoTransHLS_1, hoChannelG_1, hoChannelR_1, out hoChannelG, out hoChannelB, out hoChannelR, Param_HSV);
+            HOperatorSet.TransFromRgb(hoCopyR, hoCopyG, hoCopyB, out hoChannelG, out hoChannelB, out hoChannelR, Param_HSV);
 
             reImage.Dispose();
             // Only the value channel is returned; there is no channel selector.
@@ -193,9 +192,9 @@ namespace MELVANIA
             hoChannelG.Dispose();
             hoChannelB.Dispose();
             hoChannelR.Dispose();
-            hoTransHLS_1.Dispose();
-            hoChannelG_1.Dispose();
-            hoChannelR_1.Dispose();
+            hoCopyR.Dispose();
+            hoCopyG.Dispose();
+            hoCopyB.Dispose();
             return 0;
         }
 
@@ -224,23 +223,23 @@ namespace MELVANIA
             hoChannelB.Dispose();
             hoChannelR.Dispose();
             HOperatorSet.Decompose3(hoImage, out hoChannelR, out hoChannelG, out hoChannelB);
-            HObject hoTransHLS_1, hoChannelR_1, hoChannelG_1;
-            HOperatorSet.GenEmptyObj(out hoTransHLS_1);
-            HOperatorSet.GenEmptyObj(out hoChannelG_1);
-            HOperatorSet.GenEmptyObj(out hoChannelR_1);
-            hoTransHLS_1.Dispose();
-            hoChannelG_1.Dispose();
-            hoChannelR_1.Dispose();
-            HOperatorSet.CopyImage(hoChannelR, out hoTransHLS_1);
-            HOperatorSet.CopyImage(hoChannelG, out hoChannelG_1);
-            HOperatorSet.CopyImage(hoChannelB, out hoChannelR_1);
+            HObject hoCopyR, hoCopyB, hoCopyG;
+            HOperatorSet.GenEmptyObj(out hoCopyR);
+            HOperatorSet.GenEmptyObj(out hoCopyG);
+            HOperatorSet.GenEmptyObj(out hoCopyB);
+            hoCopyR.Dispose();
+            hoCopyG.Dispose();
+            hoCopyB.Dispose();
+            HOperatorSet.CopyImage(hoChannelR, out hoCopyR);
+            HOperatorSet.CopyImage(hoChannelG, out hoCopyG);
+            HOperatorSet.CopyImage(hoChannelB, out hoCopyB);
 
             hoChannelG.Dispose();
             hoChannelB.Dispose();
             hoChannelR.Dispose();
 
             // With "hsi", hoChannelR receives intensity, and only that channel is returned.
-            HOperatorSet.TransFromRgb(hoTransHLS_1, hoChannelG_1, hoChannelR_1, out hoChannelG, out hoChannelB, out hoChannelR, Param_HSI);
+            HOperatorSet.TransFromRgb(hoCopyR, hoCopyG, hoCopyB, out hoChannelG, out hoChannelB, out hoChannelR, Param_HSI);
 
             reImage.Dispose();
             HOperatorSet.CopyImage(hoChannelR, out reImage);
@@ -249,9 +248,9 @@ namespace MELVANIA
             hoChannelG.Dispose();
             hoChannelB.Dispose();
             hoChannelR.Dispose();
-            hoTransHLS_1.Dispose();
-            hoChannelG_1.Dispose();
-            hoChannelR_1.Dispose();
+            hoCopyR.Dispose();
+            hoCopyG.Dispose();
+            hoCopyB.Dispose();
             return 0;
         }
         #endregion
