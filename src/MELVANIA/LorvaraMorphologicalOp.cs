@@ -250,23 +250,21 @@ namespace MELVANIA
             return 0;
         }
         //将处理后图片在ROI区域内的灰度值写回原图
-        private void CropInImg(HRegion tetregion, HObject hoImage, HObject temptest, out HObject reHoImg)
+        private void CropInImg(HRegion roiRegion, HObject hoImage, HObject hoProcessedImage, out HObject reHoImg)
         {
-            HTuple rows = new HTuple();
-            HTuple cols = new HTuple();
             HTuple grayValue = new HTuple();
-            grayValue.Dispose();
-            cols.Dispose();
-            // grayValue receives the row coordinates and rows receives the gray values, so the
-            // names do not match the contents.
-            HOperatorSet.GetRegionPoints(tetregion, out grayValue, out cols);
+            HTuple cols = new HTuple();
+            HTuple rows = new HTuple();
             rows.Dispose();
-            HOperatorSet.GetGrayval(temptest, grayValue, cols, out rows);
+            cols.Dispose();
+            HOperatorSet.GetRegionPoints(roiRegion, out rows, out cols);
+            grayValue.Dispose();
+            HOperatorSet.GetGrayval(hoProcessedImage, rows, cols, out grayValue);
             // The caller's processed image is replaced by the result below, so it is released.
-            temptest.Dispose();
+            hoProcessedImage.Dispose();
             // SetGrayval changes hoImage in place. Pixels outside the region keep their original
             // values.
-            HOperatorSet.SetGrayval(hoImage, grayValue, cols, rows);
+            HOperatorSet.SetGrayval(hoImage, rows, cols, grayValue);
             // The result is a copy of the modified input.
             reHoImg = hoImage.Clone();
         }
