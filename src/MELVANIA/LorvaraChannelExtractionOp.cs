@@ -75,8 +75,7 @@ namespace MELVANIA
             HOperatorSet.GenEmptyObj(out reImage);
 
             HTuple channelCount = new HTuple();
-            HTuple Param_HLS = new HTuple();
-            Param_HLS = "hls";
+            HTuple Param_HLS = "hls";
             HOperatorSet.CountChannels(hoImage, out channelCount);
             // This is the same three-channel check as in ChannelExRGB. A return of -1 leaves
             // reImage empty.
@@ -152,8 +151,7 @@ namespace MELVANIA
             HOperatorSet.GenEmptyObj(out reImage);
 
             HTuple channelCount = new HTuple();
-            HTuple Param_HSV = new HTuple();
-            Param_HSV = "hsv";
+            HTuple Param_HSV = "hsv";
             HOperatorSet.CountChannels(hoImage, out channelCount);
             // This is the same three-channel check as in the other extractors. A return of -1
             // leaves reImage empty.
@@ -210,8 +208,7 @@ namespace MELVANIA
             HOperatorSet.GenEmptyObj(out reImage);
 
             HTuple channelCount = new HTuple();
-            HTuple Param_HSI = new HTuple();
-            Param_HSI = "hsi";
+            HTuple Param_HSI = "hsi";
             HOperatorSet.CountChannels(hoImage, out channelCount);
             // This is the same three-channel check as in the other extractors.
             if (channelCount.I != 3)

@@ -232,8 +232,7 @@ namespace MELVANIA
         {
             // Layout of roi: [0] type (1 = rotated rectangle), [1] centre column, [2] centre row,
             // [3] width, [4] height, [5] angle passed as phi.
-            HRegion ROIRegion = new HRegion();
-            tempRegion = ROIRegion;
+            tempRegion = new HRegion();
             // Returns -2 for an empty tuple, 1 for a rectangle and 0 for any other type. Callers
             // treat only a positive result as an ROI.
             if (roi.Length < 1)

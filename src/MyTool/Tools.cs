@@ -59,7 +59,7 @@ namespace MyTool
         {
             // This stamp has milliseconds and uses underscores only, so it works both as the CSV
             // time column and inside a file name.
-            return string.Format("{0}", DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fff"));
+            return DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fff");
         }
         /// <summary>
         /// 生成日志
