@@ -16,7 +16,7 @@ namespace MyTool
             // Any exception is swallowed, so a folder that cannot be created fails silently here.
             try
             { 
-                string strFile = ""; 
+                string strDirectory = ""; 
                 // A path with no directory separator creates nothing.
                 int intpos = strPath.LastIndexOf(Path.DirectorySeparatorChar); 
                 if (intpos > -1) 
@@ -25,15 +25,15 @@ namespace MyTool
                     // is made. Otherwise the whole path is treated as a folder.
                     if (strPath.Substring(intpos + 1).LastIndexOf(".") > -1) 
                     {
-                        strFile = strPath.Substring(0, intpos); 
+                        strDirectory = strPath.Substring(0, intpos); 
                     } 
                     else
                     { 
-                        strFile = strPath; 
+                        strDirectory = strPath; 
                     }
-                    if (!Directory.Exists(strFile)) 
+                    if (!Directory.Exists(strDirectory)) 
                     { 
-                        Directory.CreateDirectory(strFile); 
+                        Directory.CreateDirectory(strDirectory); 
                     } 
                 } 
             } 
