@@ -28,7 +28,7 @@ namespace MELVANIA
         public int MirrorFun(
             // Action
             HObject ho_image,
-            // Mirror model, 镜像后图像
+            // 镜像后图像
             out HObject ho_ImageMirror,
             // Mirror model, 0 X轴 ,1 Y轴， 2 对角， 3 X轴+ Y轴
             HTuple hv_mirrorModel)
