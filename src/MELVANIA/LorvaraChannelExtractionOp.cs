@@ -89,7 +89,7 @@ namespace MELVANIA
             hoChannelR.Dispose();
             // After this, hoChannelR, hoChannelG and hoChannelB hold red, green and blue.
             HOperatorSet.Decompose3(hoImage, out hoChannelR, out hoChannelG, out hoChannelB);
-            HObject hoCopyR, hoCopyB, hoCopyG;
+            HObject hoCopyR, hoCopyG, hoCopyB;
             HOperatorSet.GenEmptyObj(out hoCopyR);
             HOperatorSet.GenEmptyObj(out hoCopyG);
             HOperatorSet.GenEmptyObj(out hoCopyB);
@@ -164,7 +164,7 @@ namespace MELVANIA
             hoChannelB.Dispose();
             hoChannelR.Dispose();
             HOperatorSet.Decompose3(hoImage, out hoChannelR, out hoChannelG, out hoChannelB);
-            HObject hoCopyR, hoCopyB, hoCopyG;
+            HObject hoCopyR, hoCopyG, hoCopyB;
             HOperatorSet.GenEmptyObj(out hoCopyR);
             HOperatorSet.GenEmptyObj(out hoCopyG);
             HOperatorSet.GenEmptyObj(out hoCopyB);
@@ -220,7 +220,7 @@ namespace MELVANIA
             hoChannelB.Dispose();
             hoChannelR.Dispose();
             HOperatorSet.Decompose3(hoImage, out hoChannelR, out hoChannelG, out hoChannelB);
-            HObject hoCopyR, hoCopyB, hoCopyG;
+            HObject hoCopyR, hoCopyG, hoCopyB;
             HOperatorSet.GenEmptyObj(out hoCopyR);
             HOperatorSet.GenEmptyObj(out hoCopyG);
             HOperatorSet.GenEmptyObj(out hoCopyB);
